@@ -655,11 +655,8 @@ namespace FendaRel
                     {
                         if (bLog) LSLog.LogFormat(LSLogTag.Default, "[ISnapshotable] Derializers:{0}({2}的{3}) offset:{1}", fieldType.Name, offset, type.FullName, field.Name);
 
-                        // The current field value is restored in place and the result is never
-                        // assigned back. If the field is null and the buffer holds a body, the
-                        // newly created instance is dropped and the field stays null.
                         var value = field.GetValue(obj) as ISnapshotable;
-                        DeserializeDynamic(value, buffer, ref offset, fieldType);
+                        field.SetValue(obj, DeserializeDynamic(value, buffer, ref offset, fieldType));
                     });
                 }
                 else
@@ -1316,12 +1313,12 @@ namespace FendaRel
 
         public static Type GetRealType(string name)
         {
-            // Init must have run first; otherwise both assembly fields are null and this line
-            // throws. The two game assemblies are searched before every other loaded assembly.
-            var t = BattleLogic_Assmebly.GetType(name);
+            // The two game assemblies, when Init found them, are searched before every other
+            // loaded assembly.
+            var t = BattleLogic_Assmebly?.GetType(name);
             if (t == null)
             {
-                t = GameData_Assmebly.GetType(name);
+                t = GameData_Assmebly?.GetType(name);
             }
 
             if (t == null)

@@ -18,6 +18,7 @@ namespace FendaRel
         /// </summary>
         public static byte[] CaptureToBuffer(ISnapshotable obj)
         {
+            SnapshotManager.lstCache.Clear();
             string path = "";
             int depth = 0;
             int bufferSize = CalculateBufferSize(obj, ref path, ref depth);
