@@ -6,6 +6,10 @@ public class LSBoxIntersects
 {
     public static StringHelper strLog = new StringHelper();
 
+    // An explicit static constructor makes the first native call initialize strLog, which
+    // registers the string callback.
+    static LSBoxIntersects() { }
+
 	/// <summary>
 	/// Native box-versus-box test; each box is passed as a center, three axes and its extents. All
 	/// vectors go by ref, and outLog can receive text back from native code.
