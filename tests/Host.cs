@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -27,14 +29,29 @@ static class TestHost
     public static void Init() { }
 
     /// <summary>
+    /// Starts the stand-in server on a free loopback port and gives its url.
+    /// </summary>
+    public static StubServer StartServer(out string url)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        StubServer server = new StubServer(port, Path.Combine(AppContext.BaseDirectory, "logswitch.json"));
+        server.Start();
+        url = "http://127.0.0.1:" + port + "/";
+        return server;
+    }
+
+    /// <summary>
     /// Runs frames until done() holds, for at most five seconds.
     /// </summary>
-    public static bool RunFramesUntil(Func<bool> done)
+    public static bool RunFramesUntil(Func<bool> done, float frameTime = 1f / 30)
     {
         DateTime end = DateTime.Now.AddSeconds(5);
         while (!done() && DateTime.Now < end)
         {
-            UnityEngine.Host.RunFrame();
+            UnityEngine.Host.RunFrame(frameTime);
             System.Threading.Thread.Sleep(5);
         }
         return done();
