@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using FendaRel;
 using UnityEngine;
@@ -21,5 +22,15 @@ public static class Program
         new Timer(0.1f, 3, counter => Console.WriteLine("timer call " + counter + " at " + Time.time.ToString("0.000") + " s"), true);
         for (int frame = 0; frame < 15; frame++)
             Host.RunFrame();
+
+        // Bury-point tracking, posting to the server whose url is the first argument.
+        BuryPointManager buryPoint = BuryPointManager.Instance();
+        buryPoint.url = args[0];
+        buryPoint.Step("Login", new Dictionary<string, string> { { "server", "s1" } });
+        buryPoint.GuideStep(1);
+        for (int frame = 0; Host.RunFrame() > 0 && frame < 300; frame++)
+            System.Threading.Thread.Sleep(10);
+        Console.WriteLine("bury-point posts done");
+        buryPoint.Destroy();
     }
 }

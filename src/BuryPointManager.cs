@@ -489,7 +489,7 @@ public class BuryPointManager : MonoBehaviour
             if (string.IsNullOrEmpty(strMethod))
             {
                 Debug.LogFormat("埋点:{0},没有配置method", stepName);
-                return desc;
+                return null;
             }
 
             dictPostData.Add("method", strMethod);
@@ -563,7 +563,8 @@ public class BuryPointManager : MonoBehaviour
 
             return evt;
         }
-        // Unknown step names give null, and Step treats that as a missing step.
+        // Unknown step names, and events without a method, give null, and Step treats that as a
+        // missing step.
         return null;
 
 
