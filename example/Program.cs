@@ -32,5 +32,18 @@ public static class Program
             System.Threading.Thread.Sleep(10);
         Console.WriteLine("bury-point posts done");
         buryPoint.Destroy();
+
+        // Local log capture, then one line reported to the log-report server.
+        LogReceiver logReceiver = new LogReceiver();
+        LSLog.bLogRecord = true;
+        LSLog.Log(LSLogTag.Default, "log capture on");
+        LogReporter.SetLogReporterAddress(args[0]);
+        LogReporter.GetLogReportSwitch();
+        for (int frame = 0; LogReporter.dicLogSwitch.Count < 4 && frame < 300; frame++)
+            System.Threading.Thread.Sleep(10);
+        LogReporter.LogReport(LOGMODULE.HOTUPDATE, "hot update finished");
+        System.Threading.Thread.Sleep(500);
+        logReceiver.Destroy();
+        Console.WriteLine("recorded log: " + GameUtils.strPersistentDir + "logRecord.txt");
     }
 }
