@@ -11,16 +11,23 @@ public class HDAssert
 {
     public static void IsNotNull(object value, string message = null)
     {
-
+        IsNotNull(value, null, message);
     }
     public static void IsNotNull(object value, string varName, string message = null)
     {
-
+        // A destroyed Unity object counts as null too.
+        if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
+        {
+            var stackTrace = new StackTrace(1, true);
+            Fail(HDAssertionMessageUtil.NullFailureMessage(varName, false, stackTrace.ToString()), message);
+        }
     }
 
     public static void IsNotNull<T>(T value, string message) where T : class
     {
-
+        // The cast picks the object overload, so a Unity object sent here from the overload
+        // below does not come back to it.
+        IsNotNull((object)value, null, message);
     }
     public static void IsNotNull<T>(T value, string varName, string message)
         where T : class

@@ -47,6 +47,7 @@ public class RegionCode
 		RegionCode.nGameID = int.Parse(code.Substring(16, 2));
 		// Audio is initialised before language, and both run only when a code was found; with no
 		// code every field keeps its default and neither Init runs.
+		GameConfig.nation = (eNation)RegionCode.nNation;
 		AudioRegion.InitAudioRegion();
 		LanguageRegion.Init();
 	}
@@ -114,8 +115,8 @@ public class LanguageRegion
 	}
 	public static string GetCurrentLanguage()
 	{
-		// Only the upper bound is checked; a negative currentLanguage still indexes the array.
-		if (RegionCode.arrLan.Length > LanguageRegion.currentLanguage)
+		// An index outside arrLan, such as the -1 stored for an unknown name, logs and gives "".
+		if (LanguageRegion.currentLanguage >= 0 && RegionCode.arrLan.Length > LanguageRegion.currentLanguage)
 		{
 			return RegionCode.arrLan[LanguageRegion.currentLanguage];
 		}
