@@ -51,6 +51,7 @@ public class NativeTests
         Assert.Equal(persistent + "cfg.txt", GameUtils.GetResourcePath("cfg.txt"));
         Assert.Equal("persistent copy", GameUtils.ReadStreamFile(GameUtils.GetResourcePath("cfg.txt")));
         Assert.Null(GameUtils.ReadResourceText("no-such-asset"));
+        Assert.Equal("003001010395000101", GameUtils.ReadResourceText("language"));
 
         Assert.Equal(90, GameUtils.GetTimeStamp(new DateTime(1970, 1, 1, 0, 1, 30, 700, DateTimeKind.Utc)));
         Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;

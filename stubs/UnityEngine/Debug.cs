@@ -87,9 +87,9 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
 
         /// <summary>
-        /// The Assets folder: the one that holds Resources/.
+        /// The Assets folder, the one that holds Resources/: here src/ under the project root.
         /// </summary>
-        public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+        public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "src");
 
         public static string streamingAssetsPath
         {
