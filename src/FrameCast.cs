@@ -42,7 +42,7 @@ public sealed class FrameCast : ISnapshotData
     /// <summary>转换后换算出的值，每秒</summary>
     public int Value{get{if (mask > 0) return value * Config.FRAME_RATE / mask; else return value * Config.FRAME_RATE;}}
     /// <summary>转换后换算出的值，每帧</summary>
-    public int Divided{get{if (mask > 0) return value * mask / Config.FRAME_RATE; else return value / Config.FRAME_RATE;}}
+    public int Divided{get{if (mask > 0) return value / mask / Config.FRAME_RATE; else return value / Config.FRAME_RATE;}}
 // #Custom BEGIN
     public void Serialize(System.IO.BinaryWriter bw)
     {

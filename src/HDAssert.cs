@@ -25,8 +25,6 @@ public class HDAssert
 
     public static void IsNotNull<T>(T value, string message) where T : class
     {
-        // The cast picks the object overload, so a Unity object sent here from the overload
-        // below does not come back to it.
         IsNotNull((object)value, null, message);
     }
     public static void IsNotNull<T>(T value, string varName, string message)
@@ -36,7 +34,7 @@ public class HDAssert
         // references only, so it misses Unity's destroyed-object null.
         if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)))
         {
-            IsNotNull((value as UnityEngine.Object), message);
+            IsNotNull((object)value, varName, message);
         }
         else
         if (value == null)

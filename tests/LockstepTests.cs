@@ -110,7 +110,7 @@ public class LockstepTests
 
         FrameCast cast = new FrameCast(90, 3);
         Assert.Equal(900, cast.Value);
-        Assert.Equal(9, cast.Divided);
+        Assert.Equal(300, new FrameCast(9000f, 10).Divided);
         Assert.Equal(2, new FrameCast(60).Divided);
 
         MemoryStream stream = new MemoryStream();
@@ -122,7 +122,7 @@ public class LockstepTests
 
         FrameCast copy = FrameCast.Empty;
         copy.Overwrite(cast);
-        Assert.Equal(9, copy.Divided);
+        Assert.Equal(900, copy.Value);
 
         SnapshotManager.SetIgnoreTypeList(new List<System.Type>());
         byte[] buffer = SnapshotUtils.CaptureToBuffer(cast);

@@ -60,7 +60,7 @@ public class RegionAssertTests
             HDAssert.IsNotNull(gone);
             Assert.Equal(4, asserts.Count);
             Assert.StartsWith("no hp\nAssertion failure. hp is Null", asserts[0]);
-            Assert.StartsWith("destroyed\nAssertion failure. Value is Null", asserts[1]);
+            Assert.StartsWith("destroyed\nAssertion failure. gone is Null", asserts[1]);
             Assert.StartsWith("no text\n", asserts[2]);
             Assert.Equal(0, Time.timeScale);
 
