@@ -37,6 +37,20 @@ public class Outer : ISnapshotData
     }
 }
 
+public class BaseNode : ISnapshotData
+{
+    private int secret;
+    public int Secret { get { return secret; } set { secret = value; } }
+}
+
+public class Node : BaseNode
+{
+    public Node parent;
+    public Node child;
+    public Node other;
+    public object any;
+}
+
 public class SnapshotTests
 {
     static Outer Restore(byte[] buffer)
@@ -89,5 +103,22 @@ public class SnapshotTests
 
         Assert.Equal(12, copy.inner.hp);
         Assert.Equal(8, copy.dict["k"].hp);
+    }
+
+    [Fact]
+    public void SharedAndCyclicReferencesRestoreAsTheSameObjects()
+    {
+        Node root = new Node { any = new object(), Secret = 5 };
+        root.child = new Node { parent = root };
+        root.other = root.child;
+
+        Node copy = new Node { child = new Node { child = new Node() } };
+        int offset = 0;
+        copy.RestoreSnapshot(SnapshotUtils.CaptureToBuffer(root), ref offset);
+
+        Assert.Equal(5, copy.Secret);
+        Assert.Same(copy.child, copy.other);
+        Assert.Same(copy, copy.child.parent);
+        Assert.Null(copy.child.child);
     }
 }

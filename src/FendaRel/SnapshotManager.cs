@@ -151,8 +151,7 @@ namespace FendaRel
         private static void RegisterNestedTypes(Type rootType)
         {
             // 深度优先注册所有嵌套类型
-            var fields = rootType.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
-                                            BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            var fields = GetSnapshotFields(rootType);
 
             foreach (var field in fields)
             {
@@ -177,6 +176,23 @@ namespace FendaRel
             }
         }
 
+        /// <summary>
+        /// The type's fields, followed by the private instance fields of each base class, which
+        /// FlattenHierarchy does not return.
+        /// </summary>
+        public static FieldInfo[] GetSnapshotFields(Type type)
+        {
+            var fs = type.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
+                                    BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+            {
+                fs = fs.Concat(baseType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => f.IsPrivate)).ToArray();
+            }
+
+            return fs;
+        }
+
         public static Func<ISnapshotable> GetConstructor(Type type)
         {
             if (_constructorCache.TryGetValue(type, out var constructor))
@@ -195,11 +211,10 @@ namespace FendaRel
                 return info;
             }
 
-            // Serializers and DeSerializers are filled in the same field order from one GetFields
-            // call, and the byte layout is just that order. Adding, removing or reordering fields
+            // Serializers and DeSerializers are filled in the same field order from one
+            // GetSnapshotFields call, and the byte layout is just that order. Adding, removing or reordering fields
             // makes older buffers unreadable.
-            var fs = type.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
-                                    BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            var fs = GetSnapshotFields(type);
             for (var i = 0; i < fs.Length; i++)
             {
                 var field = fs[i];
@@ -898,6 +913,9 @@ namespace FendaRel
                 {
                     BitConverter.GetBytes(2).CopyTo(buffer, offset);
                     offset += 4;
+                    // 写入缓存序号，恢复时引用同一个对象
+                    BitConverter.GetBytes(lstCache.IndexOf((ISnapshotable)value)).CopyTo(buffer, offset);
+                    offset += 4;
                 }
                 else
                 {
@@ -930,8 +948,8 @@ namespace FendaRel
             {
                 // Every reference type carries a four-byte marker read here: -1 means null and
                 // returns immediately, 1 means a value follows, and 2 (written only for snapshot
-                // objects already in lstCache) means the object was captured earlier, so no body
-                // follows.
+                // objects already in lstCache) means the object was captured earlier, so only its
+                // lstCache index follows.
                 str    = BitConverter.ToInt32(buffer, offset);
                 offset += 4;
                 if (str == -1)
@@ -1228,7 +1246,14 @@ namespace FendaRel
                         obj = Activator.CreateInstance(targetType);
                     }
 
+                    lstCache.Add((ISnapshotable) obj);
                     ((ISnapshotable) obj).RestoreSnapshot(buffer, ref offset);
+                }
+                else
+                {
+                    // 已恢复过的对象，按序号取回
+                    obj = lstCache[BitConverter.ToInt32(buffer, offset)];
+                    offset += 4;
                 }
 
                 return obj;

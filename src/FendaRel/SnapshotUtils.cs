@@ -24,6 +24,10 @@ namespace FendaRel
             int bufferSize = CalculateBufferSize(obj, ref path, ref depth);
             LSLog.LogFormat(LSLogTag.Default, "CaptureToBuffer bufferSize:{0}", bufferSize);
             byte[] buffer = SnapshotManager.RentBuffer(obj.GetType(), bufferSize);
+            // Sizing filled lstCache; capture starts it again with the root as index 0, as restore
+            // does.
+            SnapshotManager.lstCache.Clear();
+            SnapshotManager.lstCache.Add(obj);
             int offset = 0;
             CaptureToBuffer(obj, buffer, ref offset);
             return buffer;
@@ -49,6 +53,13 @@ namespace FendaRel
         /// </summary>
         public static void RestoreFromBuffer(ISnapshotable obj, byte[] buffer, ref int offset)
         {
+            // A buffer from CaptureToBuffer starts with its root, at offset 0.
+            if (offset == 0)
+            {
+                SnapshotManager.lstCache.Clear();
+                SnapshotManager.lstCache.Add(obj);
+            }
+
             Type objType = obj.GetType();
             SnapshotManager.TypeHandlerInfo typeHandlerInfo = SnapshotManager._typeInfo[objType];
             foreach (var deserializer in typeHandlerInfo.DeSerializers)
@@ -139,7 +150,7 @@ namespace FendaRel
             }
             else if (type == typeof(object)) //object类型
             {
-                bufferSize += CalculateBufferSize(obj, ref path, ref depth);
+                // A plain object writes only its marker, already counted as the header.
             }
             else if (type.IsEnum)
             {
@@ -237,10 +248,15 @@ namespace FendaRel
                 // their registered serializers.
                 if (obj is ISnapshotable)
                 {
+                    // An object met before is written as its marker and lstCache index only.
+                    if (SnapshotManager.lstCache.Contains((ISnapshotable)obj))
+                    {
+                        return bufferSize + 4;
+                    }
+
+                    SnapshotManager.lstCache.Add((ISnapshotable)obj);
                     SnapshotManager.TypeHandlerInfo typeHandlerInfo = SnapshotManager._typeInfo[type];
-                    var fields = type.GetFields(
-                        BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public |
-                        BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+                    var fields = SnapshotManager.GetSnapshotFields(type);
                     foreach (var field in fields)
                     {
                         if (field.IsDefined(typeof(IgnoreSnapshotAttribute), false) || field.IsInitOnly || field.IsLiteral ||
