@@ -572,7 +572,7 @@ public class BuryPointManager : MonoBehaviour
 
     public void StepCustomEvent(string strEventName, string strArgs)
     {
-        Global.Messenger.Broadcast<string, object>(GMsgID.SDK, "logEvent", new object[] { strEventName, (dictPostData) });
+        Global.Messenger.Broadcast<string, object>(GMsgID.SDK, "logEvent", new object[] { strEventName, strArgs });
     }
 
     public void Step(string StepName, object args = null)
@@ -783,7 +783,7 @@ public class BuryPointManager : MonoBehaviour
         STEP_PARAMS.AddField("phone_language", strPhoneLanguage);
         STEP_PARAMS.AddField("game_language", GameConfig.strLanguage);
         STEP_PARAMS.AddField("cpu_mode", strCPUModel);
-        STEP_PARAMS.AddField("gpu_model", strGPUModel);
+        STEP_PARAMS.AddField("gpu_mode", strGPUModel);
         STEP_PARAMS.AddField("device_level", strDeviceLevel);
         STEP_PARAMS.AddField("quality_plane", strQualityPlane);
         STEP_PARAMS.AddField("quality_score", strQualityScore);

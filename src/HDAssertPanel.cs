@@ -11,6 +11,8 @@ class HDAssertPanel
     // 背景
     UISprite m_bgSprite;
 
+    GameObject m_panelGO;
+
     public HDAssertPanel()
     {
         // Play is paused before the prefab loads, so it stays paused even if the prefab is missing
@@ -23,8 +25,9 @@ class HDAssertPanel
         {
             var goPanel = GameObject.Instantiate<GameObject>(assertGO);
 
-            // OnButtonContinue finds the dialog by this name to destroy it, so the two must match.
+            // OnButtonContinue destroys this dialog, not another one of the same name.
             goPanel.name = "AssertUI";
+            m_panelGO = goPanel;
 
             var cameraTran = goPanel.transform;
 
@@ -101,7 +104,7 @@ class HDAssertPanel
     // 继续游戏
     void OnButtonContinue(GameObject btn)
     {
-        var go = GameObject.Find("AssertUI");
+        var go = m_panelGO;
 
 
         GameObject.Destroy(go);

@@ -64,7 +64,7 @@ public class NotchAdaptMgr : MonoBehaviour {
         int widthPixels = Screen.width;
 
         // When the test fails, isFullScreenAdapt keeps its value and the callback is not called.
-        if(notchSize - widthPixels < safeWidth)
+        if(widthPixels - notchSize < safeWidth)
         {
             // 审核没过
             isFullScreenAdapt = false;

@@ -58,6 +58,8 @@ public class BuryPointTests
         manager.MakeCommonEventData();
         Assert.Equal("setSuperProperties", sdkMessages[sdkMessages.Count - 1].Key);
         Assert.Equal("window", ((Dictionary<string, string>)sdkMessages[sdkMessages.Count - 1].Value)["platform"]);
+        manager.StepCustomEvent("share", "{\"to\":\"friend\"}");
+        Assert.Equal(new object[] { "share", "{\"to\":\"friend\"}" }, (object[])sdkMessages[sdkMessages.Count - 1].Value);
         server.Stop();
     }
 

@@ -2,6 +2,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using FendaRel;
 using UnityEngine;
 using Xunit;
@@ -60,5 +62,19 @@ public class LogTests
         Assert.StartsWith("===>[stackTrace]", lines[1]);
         Assert.Contains("[Error] error 1", lines);
         Assert.DoesNotContain(lines, line => line.Contains("not recorded"));
+    }
+
+    [Fact]
+    public void LinesLoggedFromManyThreadsAreAllRecorded()
+    {
+        TestHost.Init();
+        LogReceiver receiver = new LogReceiver();
+        LSLog.bLogRecord = true;
+        Parallel.For(0, 8, thread => { for (int i = 0; i < 500; i++) Debug.Log("line " + thread); });
+        LSLog.bLogRecord = false;
+        receiver.Destroy();
+
+        string[] lines = File.ReadAllLines(GameUtils.strPersistentDir + "logRecord.txt");
+        Assert.Equal(4000, lines.Count(line => line.StartsWith("[Log] line ")));
     }
 }

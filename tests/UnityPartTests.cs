@@ -77,8 +77,8 @@ public class UnityPartTests
         NotchAdaptMgr notch = main.AddComponent<NotchAdaptMgr>();
         notch.CheckNotch(results.Add);
         main.SendMessage("OnNotchAdapt", "100");
-        main.SendMessage("OnNotchAdaptByPixels", "100|2100");
-        main.SendMessage("OnNotchAdaptByPixels", "100|50");
+        main.SendMessage("OnNotchAdaptByPixels", "1800|80");
+        main.SendMessage("OnNotchAdaptByPixels", "1900|80");
         notch.SetFullScreen(true);
         notch.SetForceFullScreen(true);
         notch.SetFullScreen(false);

@@ -11,6 +11,8 @@ namespace FendaRel
         StringBuilder sb;
         StreamWriter sw;
         string recordPath;
+        // 多个线程同时记录时，只有一个线程创建和写入sw
+        readonly object recordLock = new object();
 
         /// <summary>
         /// Deletes the last run's record file so each session starts empty. The writer is opened
@@ -72,12 +74,15 @@ namespace FendaRel
             // While LSLog.bLogRecord is false, nothing is written and no file is created.
             if (LSLog.bLogRecord)
             {
-                if (sw == null)
-                    sw = new StreamWriter(recordPath, true);
+                lock (recordLock)
+                {
+                    if (sw == null)
+                        sw = new StreamWriter(recordPath, true);
 
-                sw.WriteLine(string.Format("{0} {1}", strTag, message));
-                if (!string.IsNullOrEmpty(trace))
-                    sw.WriteLine(string.Format("===>[stackTrace]{0}", trace));
+                    sw.WriteLine(string.Format("{0} {1}", strTag, message));
+                    if (!string.IsNullOrEmpty(trace))
+                        sw.WriteLine(string.Format("===>[stackTrace]{0}", trace));
+                }
             }
         }
 
@@ -91,11 +96,15 @@ namespace FendaRel
             LSLog.DelegateErrorCallback -= OnLogError;
             LSLog.DelegateExceptionCallback -= OnException;
 
-            var logRecord = (sw != null);
-            if (logRecord)
-                sw.Close();
-
+            // The handler goes first, so no thread writes to the closed writer.
             Application.logMessageReceivedThreaded -= CaptureLogThread;
+
+            lock (recordLock)
+            {
+                var logRecord = (sw != null);
+                if (logRecord)
+                    sw.Close();
+            }
         }
     }
 }

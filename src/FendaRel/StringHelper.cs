@@ -22,6 +22,7 @@ namespace FendaRel
         [DllImport("__Internal")]
         public static extern void RegisterStringCallback(StringDelegate stringDelegate);
 
+        [MonoPInvokeCallback]
         private static string CreateString(string cString)
         {
             strTemp = cString;
