@@ -212,8 +212,8 @@ namespace FendaRel
             }
 
             // Serializers and DeSerializers are filled in the same field order from one
-            // GetSnapshotFields call, and the byte layout is just that order. Adding, removing or reordering fields
-            // makes older buffers unreadable.
+            // GetSnapshotFields call, and the byte layout is just that order. Adding, removing or
+            // reordering fields makes older buffers unreadable.
             var fs = GetSnapshotFields(type);
             for (var i = 0; i < fs.Length; i++)
             {

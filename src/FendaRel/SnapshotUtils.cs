@@ -24,10 +24,6 @@ namespace FendaRel
             int bufferSize = CalculateBufferSize(obj, ref path, ref depth);
             LSLog.LogFormat(LSLogTag.Default, "CaptureToBuffer bufferSize:{0}", bufferSize);
             byte[] buffer = SnapshotManager.RentBuffer(obj.GetType(), bufferSize);
-            // Sizing filled lstCache; capture starts it again with the root as index 0, as restore
-            // does.
-            SnapshotManager.lstCache.Clear();
-            SnapshotManager.lstCache.Add(obj);
             int offset = 0;
             CaptureToBuffer(obj, buffer, ref offset);
             return buffer;
@@ -39,6 +35,14 @@ namespace FendaRel
         /// </summary>
         public static void CaptureToBuffer(ISnapshotable obj, byte[] buffer, ref int offset)
         {
+            // A capture at offset 0 is a root: lstCache, which sizing filled, starts again with it
+            // as index 0, as in RestoreFromBuffer.
+            if (offset == 0)
+            {
+                SnapshotManager.lstCache.Clear();
+                SnapshotManager.lstCache.Add(obj);
+            }
+
             Type objType = obj.GetType();
             SnapshotManager.TypeHandlerInfo typeHandlerInfo = SnapshotManager._typeInfo[objType];
             foreach (var serializer in typeHandlerInfo.Serializers)
